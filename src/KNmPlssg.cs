@@ -70,7 +70,9 @@ namespace KNmPlssgBD
              
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call creates a new channel, with a new session on the service side.
+            // Each call creates a new channel, with a new session on the service side. The previous
+            // channel, faulted or not, is aborted so that its connection and session are released.
+            if (com != null) { ((IClientChannel)com).Abort(); }
             com = new ServiceWrapper<IKNmPlssgWCF>(valueA, valueB).Channel;
 
         }
@@ -108,8 +110,9 @@ namespace KNmPlssgBD
         #region <IAppServer>
 
         /// <summary>
-        /// On a communication error or timeout, reconnects and retries once. The retry sits outside
-        /// the try, so its exceptions reach the caller without being wrapped.
+        /// On a communication error, reconnects and retries once. The retry sits outside the try, so
+        /// its exceptions reach the caller without being wrapped. Timeouts are reported with Message
+        /// and are not retried, since the service may already have applied the delta.
         /// </summary>
         public Object AS_ApplyUpdates(String ProviderName, Object Delta, int MaxErrors, out int ErrorCount, ref Object OwnerData)
         {
@@ -136,10 +139,7 @@ namespace KNmPlssgBD
             }
             catch (TimeoutException te)
             {
-                this.InicializaServer();
-                object v = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                Object objeto = v;
-                if (objeto == null) { return DBNull.Value; } else { return objeto; }
+                throw new COMException(te.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -587,8 +587,8 @@ namespace KNmPlssgBD
             }
             catch (CommunicationException ce)
             {
-               // Reconnects and retries once, for both communication errors and timeouts. The
-               // retry's exceptions reach the caller unwrapped.
+               // Reconnects and retries once on communication errors. The retry's exceptions reach
+               // the caller unwrapped. Timeouts are not retried, since the service may have run it.
                this.InicializaServer();
                object[] pDataInn = (object[])pDataIN;
                object[] pDataOuttt;
@@ -598,12 +598,7 @@ namespace KNmPlssgBD
             }
             catch (TimeoutException te)
             {
-                this.InicializaServer();
-                object[] pDataInn = (object[])pDataIN;
-                object[] pDataOuttt;
-                int salida = com.EjecutarSQL(pDataInn, out pDataOuttt, out pStError);
-                pDataOUT = pDataOuttt;
-                return salida;
+                throw new COMException(te.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -4,7 +4,9 @@ namespace KNmPlssgBD.Tests
     using System.IO;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.ServiceModel;
+    using System.Threading;
     using AppServer;
     using Xunit;
 
@@ -16,7 +18,7 @@ namespace KNmPlssgBD.Tests
     /// </summary>
     public sealed class AppServerHost : IDisposable
     {
-        private readonly StringWriter printed = new StringWriter();
+        private readonly HoldingWriter printed = new HoldingWriter();
         private ServiceHost host;
         public readonly string Port;
 
@@ -53,6 +55,17 @@ namespace KNmPlssgBD.Tests
             return text;
         }
 
+        /// <summary>
+        /// Makes the client's calls time out after one second, and holds the server's next call of
+        /// the operation for three seconds before it runs, so that it runs after the client gave up.
+        /// </summary>
+        public void HoldPastTimeout(KNmPlssg client, string operation)
+        {
+            FieldInfo com = typeof(KNmPlssg).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((IContextChannel)com.GetValue(client)).OperationTimeout = TimeSpan.FromSeconds(1);
+            printed.Held = operation + ":";
+        }
+
         public void Restart()
         {
             host.Abort();
@@ -62,6 +75,24 @@ namespace KNmPlssgBD.Tests
         public void Dispose()
         {
             host.Abort();
+        }
+
+        /// <summary>
+        /// The server prints each call before it runs it, so holding the line holds the call.
+        /// </summary>
+        private sealed class HoldingWriter : StringWriter
+        {
+            public string Held;
+
+            public override void WriteLine(string value)
+            {
+                if (Held != null && value.StartsWith(Held))
+                {
+                    Held = null;
+                    Thread.Sleep(3000);
+                }
+                base.WriteLine(value);
+            }
         }
     }
 }

@@ -2,6 +2,8 @@ namespace KNmPlssgBD.Tests
 {
     using System;
     using System.Runtime.InteropServices;
+    using System.Text.RegularExpressions;
+    using System.Threading;
     using Xunit;
 
     [Collection("AppServer")]
@@ -127,6 +129,30 @@ namespace KNmPlssgBD.Tests
                 Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("p", "delta", 0, out errorCount, ref ownerData));
                 Assert.Equal(0, errorCount);
             }
+        }
+
+        [Fact]
+        public void AS_ApplyUpdatesAndEjecutarSQLAreNotSentAgainAfterATimeout()
+        {
+            using (KNmPlssg client = server.Client())
+            {
+                server.Printed();
+                server.HoldPastTimeout(client, "AS_ApplyUpdates");
+                int errorCount;
+                object ownerData = "";
+                Assert.EndsWith("por favor ingrese nuevamente", Assert.Throws<COMException>(() => client.AS_ApplyUpdates("p", "delta", 0, out errorCount, ref ownerData)).Message);
+            }
+            using (KNmPlssg client = server.Client())
+            {
+                server.HoldPastTimeout(client, "EjecutarSQL");
+                object dataOut;
+                string error;
+                Assert.EndsWith("por favor ingrese nuevamente", Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "update t set n = n + 1" }, out dataOut, out error)).Message);
+            }
+            Thread.Sleep(3000);
+            string printed = server.Printed();
+            Assert.Single(Regex.Matches(printed, "AS_ApplyUpdates:"));
+            Assert.Single(Regex.Matches(printed, "EjecutarSQL:"));
         }
 
         [Fact]
