@@ -40,8 +40,8 @@ namespace KNmPlssgBD
         /// Last endpoint values passed to Set_Appserver, reused to rebuild the channel on
         /// reconnect.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         #endregion
 
         // Constructor
@@ -55,7 +55,7 @@ namespace KNmPlssgBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -65,15 +65,15 @@ namespace KNmPlssgBD
 
         #region <Propiedades>
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
              
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call creates a new channel, with a new session on the service side. The previous
             // channel, faulted or not, is aborted so that its connection and session are released.
             if (com != null) { ((IClientChannel)com).Abort(); }
-            com = new ServiceWrapper<IKNmPlssgWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmPlssgWCF>(host, port).Channel;
 
         }
 
