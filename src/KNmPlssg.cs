@@ -119,9 +119,8 @@ namespace KNmPlssgBD
             try
             {
                 object v = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                Object objeto = v;
                 // A null result becomes DBNull so the COM caller receives a Null variant.
-                if (objeto == null) { return DBNull.Value; } else { return objeto; }
+                if (v == null) { return DBNull.Value; } else { return v; }
 
             }
             catch (FaultException fe)
@@ -134,8 +133,7 @@ namespace KNmPlssgBD
             {
                 this.InicializaServer();
                 object v = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                Object objeto = v;
-                if (objeto == null) { return DBNull.Value; } else { return objeto; }
+                if (v == null) { return DBNull.Value; } else { return v; }
             }
             catch (TimeoutException te)
             {
@@ -159,9 +157,9 @@ namespace KNmPlssgBD
             // The contract takes object[], so a single non-array value is wrapped. For example, 5
             // becomes {5}.
             Object[] ParamArray;
-            if ((Params is Object[]) && !(Params is DBNull))
+            if (Params is Object[])
             {
-                ParamArray = ((Object[])Params);
+                ParamArray = (Object[])Params;
             }
             else
             {
