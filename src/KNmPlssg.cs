@@ -573,10 +573,10 @@ namespace KNmPlssgBD
             try
             {
                 // A non-array pDataIN is reported as a COMException naming InvalidCastException.
-                object[] pDataInn = (object[])pDataIN;
-                object[] pDataOuttt;
-                int salida = com.EjecutarSQL(pDataInn, out pDataOuttt, out pStError);
-                pDataOUT = pDataOuttt;
+                object[] arrDataIn = (object[])pDataIN;
+                object[] arrDataOut;
+                int salida = com.EjecutarSQL(arrDataIn, out arrDataOut, out pStError);
+                pDataOUT = arrDataOut;
                 return salida;
             }
             catch (FaultException fe)
@@ -588,10 +588,10 @@ namespace KNmPlssgBD
                // Reconnects and retries once on communication errors. The retry's exceptions reach
                // the caller unwrapped. Timeouts are not retried, since the service may have run it.
                this.InicializaServer();
-               object[] pDataInn = (object[])pDataIN;
-               object[] pDataOuttt;
-                int salida = com.EjecutarSQL(pDataInn, out pDataOuttt, out pStError);
-                pDataOUT = pDataOuttt;
+               object[] arrDataIn = (object[])pDataIN;
+               object[] arrDataOut;
+                int salida = com.EjecutarSQL(arrDataIn, out arrDataOut, out pStError);
+                pDataOUT = arrDataOut;
                 return salida;
             }
             catch (TimeoutException te)
